@@ -8,6 +8,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using SRT.Titan.Interop;
 using Telerik.Web.UI;
+using DataTable = System.Data.DataTable;
 
 /// <summary>
 /// This page contains all the properties of the resource.

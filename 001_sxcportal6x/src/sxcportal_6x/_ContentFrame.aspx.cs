@@ -515,7 +515,7 @@ public class Content : SRTPage
         try
         {
             SRT.Titan.Interop.ServerAPIResult result = null;
-            RemoteContentListView.DataSource = RemoteContentProvider.SelectDirectoryContent(this, ListFilter.foldersFirst, GetCurrentRemoteDirectory(), ref result);
+            RemoteContentListView.DataSource = RemoteContentProvider.SelectDirectoryContent(this, ListFilter.All, GetCurrentRemoteDirectory(), out result);
             if (result.ErrorCode == 0)
             {
                 if (bind)
@@ -667,7 +667,7 @@ public class Content : SRTPage
                         if (result == 5012)
                         {
                             this.CleanupSession();
-                            this.Response.Redirect("~/logon.aspx");
+                            this.Response.Redirect("~/Logon.aspx");
                         }
                     }
                 }
@@ -746,7 +746,7 @@ public class Content : SRTPage
         try
         {
             this.CleanupSession();
-            this.Response.Redirect("~/logon.aspx");
+            this.Response.Redirect("~/Logon.aspx");
         }
         catch (Exception x)
         {

@@ -55,7 +55,7 @@ public class MoveDialog : SRTPage
         {
             string move = (string)Session["MoveItem"];
             SRT.Titan.Interop.ServerAPIResult result = null;
-            System.Collections.IEnumerable elements = RemoteContentProvider.SelectDirectoryContent(this, ListFilter.foldersOnly, dirPath, ref result);
+            System.Collections.IEnumerable elements = RemoteContentProvider.SelectDirectoryContent(this, ListFilter.Folders, dirPath, out result);
 
             if (result.ErrorCode == 0)
             {
@@ -124,7 +124,7 @@ public class MoveDialog : SRTPage
                             if (result.ErrorCode == 5012)
                             {
                                 this.CleanupSession();
-                                this.Response.Redirect("~/logon.aspx");
+                                this.Response.Redirect("~/Logon.aspx");
                             }
                         }
                     }

@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.IO.Compression;
 using SRT.Titan.Interop;
 
 public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.ISRTFileSystem
@@ -8,7 +10,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 
 #region TestFileStream methods
 
-	static string s_basePath = @"C:\TitanTestData";
+	static string s_basePath = ConfigurationManager.AppSettings["TestDataPath"] ?? @"C:\TitanTestData";
 
 	
 	// GetAbsolutePath
@@ -20,7 +22,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 
 	private static string NormalizePath(string path)
 	{
-		return path.Replace("/", "\\");
+		return path.Replace('/', System.IO.Path.DirectorySeparatorChar);
 	}
 	
 	// IsDirectory
@@ -185,9 +187,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 		}
 		else
 		{
-			record.Add("Name", Path);
-			record.Add("Attributes", "RWAD-----");
-			record.Add("DateModified", DateTime.Now.ToString());
+			return GetObject(Session, Path);
 		}
 		TestServerAPIResult result = new TestServerAPIResult();
 		result.Result = record;
@@ -197,7 +197,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 	// GetCWD
 	public int GetCWD(string Session, out string strCWD)
 	{
-		strCWD = "my current cwd";
+		strCWD = "/";
 		return 0;
  	}
 
@@ -266,7 +266,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 		result.ErrorCode = 0;
 
 		// If the user is trying to authenticate with a quicklink session
-		if (AuthenticationType == "QuickLink")
+		if (AuthenticationType == "QuickSend")
 		{
 			// If the username and password are the test data authentication data:
 			if (UserName == "AA-12-BB" && Password == "QUICKLINK_TEST_PASSWORD")
@@ -299,7 +299,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 		// Special test hack for quicklinks since I don't know where the file is on the filesystem.
 		if (Session == "QLSessionCookie")
 		{
-			stream = new TestStream(@"c:\temp\hello.txt", flags);
+			stream = new TestStream(ConfigurationManager.AppSettings["QuickLinkFile"] ?? @"c:\temp\hello.txt", flags);
 		}
 		else
 		{
@@ -322,9 +322,23 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 	}
 
 
+	// OpenFolderStream: the folder's files as a zip named after the folder
 	public ServerAPIResult OpenFolderStream(string Session, string Path)
 	{
-		throw new Exception("The method or operation is not implemented.");
+		DirectoryInfo dir = new DirectoryInfo(GetAbsolutePath(Path));
+		MemoryStream zip = new MemoryStream();
+		using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+		{
+			foreach (FileInfo file in dir.GetFiles("*", SearchOption.AllDirectories))
+			{
+				archive.CreateEntryFromFile(file.FullName, file.FullName.Substring(dir.FullName.Length + 1));
+			}
+		}
+		zip.Position = 0;
+
+		TestServerAPIResult result = new TestServerAPIResult();
+		result.Result = new TestStream(zip, dir.Name + ".zip");
+		return result;
 	}
 				
 	private FileSystemInfo GetFileItem(string path)
@@ -387,7 +401,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 
 	public ServerAPIResult RenameFolder(string Session, string OrigPath, string DestPath)
 	{
-		throw new Exception("The method or operation is not implemented.");
+		return RenameFile(Session, OrigPath, DestPath);
 	}
 
 	public int SetPassword(string Session, string OldPassword, string NewPassword, int Encryption)

@@ -126,7 +126,7 @@ public static class RemoteContentProvider
                     if (objDir)
                     {
                         // If we're asking for a folder only, and this is a folder, add
-                        if (filter == ListFilter.Standard || filter == ListFilter.Folders)
+                        if (filter == ListFilter.All || filter == ListFilter.Folders)
                         {
                             contents.Add(new FileElement(drRow, location));
                         }
@@ -172,7 +172,7 @@ public static class RemoteContentProvider
                     if (objDir)
                     {
                         // If we're asking for a folder only, and this is a folder, add
-                        if (filter == ListFilter.Standard || filter == ListFilter.Folders)
+                        if (filter == ListFilter.All || filter == ListFilter.Folders)
                         {
                             contents.Add(new FileElement(drRow, location));
                         }

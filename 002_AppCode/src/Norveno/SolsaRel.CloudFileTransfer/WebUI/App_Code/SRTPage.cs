@@ -476,7 +476,7 @@ public class SRTPage : Page
                             }
                             else
                             {
-                                Response.Redirect("QuickSendInvalid.aspx");
+                                Response.Redirect("QuickLinkInvalid.aspx");
                             }
 
                         }
@@ -714,6 +714,12 @@ public class TestStream : SRTStream
             _stream = fi.OpenWrite();
     }
 
+    public TestStream(Stream stream, string name)
+    {
+        _stream = stream;
+        _name = name;
+    }
+
     #region ISRTStream Members
 
     public IStream DataStream
@@ -755,7 +761,7 @@ public class TestStream : SRTStream
     {
         _stream.Write(Buffer, 0, cnt);
         TestServerAPIResult ar = new TestServerAPIResult();
-        ar.ErrorCode = 1;
+        ar.ErrorCode = 0;
         return ar;
     }
 
