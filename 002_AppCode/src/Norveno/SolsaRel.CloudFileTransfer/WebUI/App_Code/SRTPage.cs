@@ -639,6 +639,7 @@ public class TestParams : Params
     {
         _map = new Dictionary<string, string>();
         _map.Add("ServerName", "TestServer");        
+        _map.Add("WebUINoAutoComplete", "0");
     }    
     #region IParams Members
 
