@@ -18,10 +18,10 @@
         function RemoteToolbar_Clicking(command) {
             var dir = document.getElementById("<%= CurDirHiddenField.ClientID %>").value;
             var names = [];
-            var boxes = document.querySelectorAll("input[id$='ItemCheckBox']");
+            var boxes = document.querySelectorAll("input[name$='ItemCheckBox']");
             for (var i = 0; i < boxes.length; i++)
                 if (boxes[i].checked)
-                    names.push(boxes[i].closest("tr").querySelector("[id$='RemoteContentNameLabel']").textContent);
+                    names.push(boxes[i].closest("tr").querySelector("[id*='RemoteContentNameLabel']").textContent);
             var parent = encodeURIComponent(dir);
             var item = names.length ? encodeURIComponent(dir.replace(/\/$/, "") + "/" + names[0]) : parent;
             switch (command) {
