@@ -127,6 +127,7 @@ public class ContentTests
             Assert.Contains("reloadDownloadFrame();", browser.Html.Split("</script>").Last(s => s.Contains("Sys.Application")));
             Assert.Equal("the report", System.Text.Encoding.UTF8.GetString(browser.GetBytes("Download.aspx")));
             Assert.Equal("attachment; filename=\"report.txt\"", browser.Response.Content.Headers.GetValues("content-disposition").Single());
+            Assert.Equal("<html></html>", browser.Get("Download.aspx"));
 
             browser.Get("Content.aspx");
             browser.Select("report.txt");

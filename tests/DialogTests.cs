@@ -40,6 +40,17 @@ public class DialogTests
     }
 
     [Fact]
+    public void ADialogWithoutLogOnSendsTheBrowserPageToLogon()
+    {
+        using (Browser browser = new Browser())
+        {
+            browser.Get("NewFolderDialog.aspx?parent=/");
+            Assert.Null(browser.Location);
+            Assert.Contains("<script>onInvalidDialogSession();</script>", browser.Html);
+        }
+    }
+
+    [Fact]
     public void PropertiesOfAFileAndAFolder()
     {
         string folder = Browser.Folder("properties", "report.txt", new string('x', 2048), "sub/a.txt", "x");
