@@ -10,7 +10,7 @@ MCS = mcs -target:library -nologo -out:$@
 
 .PHONY: site start test
 
-site: build/bin/Telerik.Web.UI.dll
+site: build/bin/SRT.Titan.Hosting.dll build/bin/Telerik.Web.UI.dll
 	rm -rf $(SITE)
 	mkdir -p $(SITE)/App_Code $(DATA)
 	cp -r build/bin $(SRC)/App_Themes $(SRC)/App_Data $(SRC)/*.aspx $(SRC)/*.aspx.cs $(SRC)/*.asmx $(SRC)/*.js \
@@ -26,7 +26,8 @@ build/bin/SRT.Titan.Interop.dll: stubs/SRT.Titan.Interop.cs
 build/bin/SRT.Titan.Hosting.dll: stubs/SRT.Titan.Hosting.cs build/bin/SRT.Titan.Interop.dll
 	$(MCS) -r:System.Web -r:build/bin/SRT.Titan.Interop.dll $<
 
-build/bin/Telerik.Web.UI.dll: stubs/Telerik.Web.UI/*.cs build/bin/SRT.Titan.Hosting.dll
+build/bin/Telerik.Web.UI.dll: stubs/Telerik.Web.UI/*.cs
+	mkdir -p build/bin
 	$(MCS) -r:System.Web -r:System.Web.Extensions stubs/Telerik.Web.UI/*.cs
 
 start: site

@@ -118,6 +118,14 @@ public sealed class Browser : IDisposable
         return PostBack("Content.aspx", "__EVENTTARGET=" + box, box + "=on");
     }
 
+    /// <summary>
+    /// Clicks the name of the listed item: opens a folder, downloads a file.
+    /// </summary>
+    public string Open(string name)
+    {
+        return PostBack("Content.aspx", "__EVENTTARGET=" + Row(name) + "$RemoteContentItem");
+    }
+
     public string Toolbar(string command)
     {
         return PostBack("Content.aspx", "__EVENTTARGET=RemoteToolbar", "__EVENTARGUMENT=" + command);

@@ -26,7 +26,7 @@ public class ContentTests
         using (Browser browser = new Browser())
         {
             browser.Browse(folder);
-            browser.PostBack("Content.aspx", "__EVENTTARGET=" + browser.Row("inner") + "$RemoteContentItem");
+            browser.Open("inner");
             Assert.Equal(folder + "/inner", browser.CurrentFolder);
             Assert.Equal(new[] { "c.txt" }, browser.Items);
             Assert.True(browser.Enabled("up"));
@@ -107,8 +107,7 @@ public class ContentTests
         {
             browser.Browse(folder);
             browser.Select("a.txt");
-            string box = browser.Row("sub") + "$ItemCheckBox";
-            browser.PostBack("Content.aspx", "__EVENTTARGET=" + box, box + "=on");
+            browser.Select("sub");
             browser.Toolbar("delete");
             Assert.Equal(new[] { "b.txt" }, browser.Items);
             Assert.False(File.Exists(Browser.OnDisk(folder + "/a.txt")));
@@ -123,7 +122,7 @@ public class ContentTests
         using (Browser browser = new Browser())
         {
             browser.Browse(folder);
-            browser.PostBack("Content.aspx", "__EVENTTARGET=" + browser.Row("report.txt") + "$RemoteContentItem");
+            browser.Open("report.txt");
             Assert.Contains("reloadDownloadFrame();", browser.Html.Split("</script>").Last(s => s.Contains("Sys.Application")));
             Assert.Equal("the report", System.Text.Encoding.UTF8.GetString(browser.GetBytes("Download.aspx")));
             Assert.Equal("attachment; filename=\"report.txt\"", browser.Response.Content.Headers.GetValues("content-disposition").Single());
