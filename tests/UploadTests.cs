@@ -34,6 +34,20 @@ public class UploadTests
     }
 
     [Fact]
+    public void AFilePostedOverALongerOneHoldsJustThePostedBytes()
+    {
+        string folder = Browser.Folder("over", "over.txt", "a much longer old version of the file\n");
+        byte[] posted = { (byte)'n', (byte)'e', (byte)'w', (byte)'\n' };
+        using (Browser browser = new Browser())
+        {
+            MultipartFormDataContent form = new MultipartFormDataContent();
+            form.Add(Part(posted), "Files", "over.txt");
+            browser.Post("UploadFiles.aspx?path=" + folder + "&session=SessionCookie", form);
+            Assert.Equal(posted, File.ReadAllBytes(Browser.OnDisk(folder + "/over.txt")));
+        }
+    }
+
+    [Fact]
     public void AFileSentInPartsLandsWholeAtItsRelativePath()
     {
         string folder = Browser.Folder("parts", "sub/keep.txt", "x");

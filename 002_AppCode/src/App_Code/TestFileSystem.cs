@@ -310,7 +310,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 			{
 				if (Mode != 0) 
 				{
-					flags = 1;
+					flags = Mode;
 				}
 			}
 			stream = new TestStream(info.FullName, flags);

@@ -711,6 +711,8 @@ public class TestStream : SRTStream
         _name = fi.Name;
         if (mode == 0)
             _stream = fi.OpenRead();
+        else if (mode == SRTOpenCommand.SRTCreateIfNotExist)
+            _stream = fi.Create();
         else
             _stream = fi.OpenWrite();
     }
