@@ -39,12 +39,15 @@ public class WebServiceTests
         Assert.Equal(new[] { "5" }, response.Element("result").Elements("FileSize").Select(e => e.Value));
         Assert.Equal(2, response.Element("result").Elements("Attributes").Count());
         Assert.Equal(2, response.Element("result").Elements("LastModified").Count(e => double.TryParse(e.Value, out _)));
+        Assert.Equal("-1", ErrorCode(Call("List", ("session", "s"), ("path", folder + "/../.."), ("page", "0"), ("count", "-1"))));
     }
 
     [Fact]
     public void FileOperationsChangeTheFolder()
     {
         string folder = Browser.Folder("service-files", "a.txt", "x", "old/b.txt", "y", "gone/c.txt", "z", "gone.txt", "w");
+        Assert.Equal("-1", ErrorCode(Call("DeleteFolder", ("session", "s"), ("path", folder + "/gone"), ("bDelTree", "false"))));
+        Assert.True(File.Exists(Browser.OnDisk(folder + "/gone/c.txt")));
         Assert.Equal("0", ErrorCode(Call("CreateFolder", ("session", "s"), ("path", folder + "/made"))));
         Assert.Equal("0", ErrorCode(Call("RenameFile", ("session", "s"), ("origPath", folder + "/a.txt"), ("destPath", folder + "/renamed.txt"))));
         Assert.Equal("0", ErrorCode(Call("RenameFolder", ("session", "s"), ("origPath", folder + "/old"), ("destPath", folder + "/new"))));
@@ -59,8 +62,12 @@ public class WebServiceTests
     public void QueriesAnswerWithoutError()
     {
         string folder = Browser.Folder("service-query", "a.txt", "x");
-        Assert.Equal("0", ErrorCode(Call("GetProperties", ("session", "s"), ("path", folder + "/a.txt"), ("properties", ""))));
-        Assert.Equal("0", ErrorCode(Call("GetPermissions", ("session", "s"), ("path", folder + "/a.txt"), ("perms", ""))));
+        XElement properties = Call("GetProperties", ("session", "s"), ("path", folder + "/a.txt"), ("properties", ""));
+        Assert.Equal("0", ErrorCode(properties));
+        Assert.Equal("a.txt", properties.Element("result").Element("Name").Value);
+        XElement permissions = Call("GetPermissions", ("session", "s"), ("path", folder + "/a.txt"), ("perms", ""));
+        Assert.Equal("0", ErrorCode(permissions));
+        Assert.Equal("RWADNMRLI", permissions.Element("result").Element("Permissions").Value);
         Assert.Equal("0", ErrorCode(Call("Logoff", ("session", "s"))));
         XNamespace titan = "http://titan.org/";
         using (Browser browser = new Browser())

@@ -13,10 +13,14 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 	static string s_basePath = ConfigurationManager.AppSettings["TestDataPath"] ?? @"C:\TitanTestData";
 
 	
-	// GetAbsolutePath
+	// GetAbsolutePath: refuses a path that leads out of the base folder
 	private static string GetAbsolutePath(string path)
 	{
-		return s_basePath + NormalizePath(path);
+		string absPath = s_basePath + NormalizePath(path);
+		string basePath = Path.GetFullPath(s_basePath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+		if (!(Path.GetFullPath(absPath) + Path.DirectorySeparatorChar).StartsWith(basePath))
+			throw new UnauthorizedAccessException(path);
+		return absPath;
 	}
 
 
@@ -137,8 +141,11 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 		return nResult;
 	}
 
+	// DeleteFolder: a folder that holds items goes only with bDelTree
 	public int DeleteFolder(string Session, string Path, int bDelTree)
 	{
+		if (bDelTree == 0)
+			new DirectoryInfo(GetAbsolutePath(Path)).Delete(false);
 		return DeleteFile(Session, Path);
 	}
 

@@ -9,13 +9,18 @@ public class TestServer : SRT.Titan.Interop.IServer
 	{
 		return "Error Message here.";
 	}
+	private int _lastError = 0;
+	private string _lastErrorMsg = "Success";
+
 	public void SetLastError(int ErrorNo, string ErrorMsg)
 	{
+		_lastError = ErrorNo;
+		_lastErrorMsg = ErrorMsg;
 	}
 	public void GetLastError(out int ErrorNo, out string ErrorMsg)
 	{
-		ErrorNo = 0;
-		ErrorMsg = "Success";
+		ErrorNo = _lastError;
+		ErrorMsg = _lastErrorMsg;
 	}
 	public FileSystem CreateFileSystem()
 	{

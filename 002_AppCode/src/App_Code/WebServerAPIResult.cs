@@ -1,7 +1,7 @@
 using SRT.Titan.Interop;
 
 /// <summary>
-/// Result of a file system operation that carries only an error code.
+/// Result of a file system operation that carries an error code, and what else it answers.
 /// </summary>
 public class WebServerAPIResult : ServerAPIResult, IServerAPIResult
 {
@@ -15,6 +15,7 @@ public class WebServerAPIResult : ServerAPIResult, IServerAPIResult
 		get { return _errorCode; }
 		set { _errorCode = value ;}
 	}
-	public object Result { get {return null;}}
+	private object _result;
+	public object Result { get {return _result;} set {_result = value;}}
 
 }

@@ -137,16 +137,17 @@ public sealed class WebService : System.Web.Services.WebService {
 				else
 				{
 					DataTable dt = result.Result as DataTable;
-					if ((DataTable)dt != null)
+					DataRecord record = result.Result as DataRecord;
+					if ((DataTable)dt != null || record != null)
 					{
 						sb.Append("<result>\r\n");
-						//Loop around the records
-						int count1 = dt.Count;
+						//Loop around the records, or take the one record
+						int count1 = dt != null ? dt.Count : 1;
 						if (count1 > 0)
 						{
 							for (int i = 0; i < count1; i++)
 							{
-								DataRecord value = dt[i];
+								DataRecord value = dt != null ? dt[i] : record;
 								int count2 = value.Count;
 								for (int j = 0; j < count2; j++)
 								{
@@ -265,7 +266,7 @@ public sealed class WebService : System.Web.Services.WebService {
 		{
 			result.ErrorCode = SRTServer.CreateFileSystem().DeleteFile(session, path);
 		}
-		catch {}
+		catch { result = null; }
 		return ProcessAPIResult("DeleteFile", result);
 	}
 	
@@ -284,7 +285,7 @@ public sealed class WebService : System.Web.Services.WebService {
 		{
 			result.ErrorCode = SRTServer.CreateFileSystem().DeleteFolder(session, path, Convert.ToInt32(bDelTree));
 		}
-		catch {}
+		catch { result = null; }
 		return ProcessAPIResult("DeleteFolder", result);
 	}
 
@@ -321,8 +322,11 @@ public sealed class WebService : System.Web.Services.WebService {
 		try
 		{
 			result.ErrorCode = SRTServer.CreateFileSystem().GetPermissions(session, path, out perms);
+			TestDataRow record = new TestDataRow();
+			record["Permissions"] = perms;
+			result.Result = record;
 		}
-		catch {}
+		catch { result = null; }
 		return ProcessAPIResult("GetPermissions", result);
 	}
 
@@ -334,7 +338,7 @@ public sealed class WebService : System.Web.Services.WebService {
 		{
 			result.ErrorCode = SRTServer.CreateFileSystem().Logoff(session);
 		}
-		catch {}
+		catch { result = null; }
 		return ProcessAPIResult("Logoff", result);
 	}
 

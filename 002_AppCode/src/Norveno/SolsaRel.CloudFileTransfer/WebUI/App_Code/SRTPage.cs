@@ -299,7 +299,14 @@ public class SRTPage : Page
         try
         {
             // Close the session on the filesystem side.
-            SRTFileSystem.Logoff(SRTSession);
+            try
+            {
+                SRTFileSystem.Logoff(SRTSession);
+            }
+            catch (Exception err)
+            {
+                LogException(err);
+            }
             SRTSession = null;
 
             Session["DownloadItem"] = null;
@@ -397,7 +404,7 @@ public class SRTPage : Page
 
             if (fs != null)
             {
-                String ip = HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
+                String ip = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"];
                 if (string.IsNullOrEmpty(ip))
                 {
                     ip = HttpContext.Current.Request.UserHostAddress;
@@ -434,7 +441,7 @@ public class SRTPage : Page
                 if (string.IsNullOrEmpty(link))
                     link = "";
 
-                String ip = HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
+                String ip = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"];
                 if (string.IsNullOrEmpty(ip))
                 {
                     ip = HttpContext.Current.Request.UserHostAddress;
