@@ -97,7 +97,7 @@ public class DialogTests
     [Fact]
     public void RenameInsideItsFolder()
     {
-        string folder = Browser.Folder("rename", "old.txt", "content");
+        string folder = Browser.Folder("rename", "old.txt", "content", "other.txt", "other");
         using (Browser browser = new Browser())
         {
             browser.Browse(folder);
@@ -107,6 +107,12 @@ public class DialogTests
             Assert.Contains("<script>CloseAndRefreshParentPage();</script>", browser.Html);
             Assert.Equal("content", File.ReadAllText(Browser.OnDisk(folder + "/new.txt")));
             Assert.False(File.Exists(Browser.OnDisk(folder + "/old.txt")));
+
+            // A second rename dialog opened meanwhile leaves the first one its own item.
+            browser.Get("RenameDialog.aspx?src=" + folder + "/new.txt");
+            browser.GetBytes("RenameDialog.aspx?src=" + folder + "/other.txt");
+            browser.PostBack("RenameDialog.aspx", "NewName=newer.txt", "Ok=OK");
+            Assert.Equal("content", File.ReadAllText(Browser.OnDisk(folder + "/newer.txt")));
         }
     }
 }

@@ -38,6 +38,8 @@ public class StartTests
         {
             browser.LogOn("/Test.aspx");
             Assert.Equal("/Test.aspx", browser.Location);
+            browser.LogOn("http://elsewhere.example/");
+            Assert.Equal("/Content.aspx", browser.Location);
         }
     }
 

@@ -70,13 +70,32 @@ public class UploadTests
     [Fact]
     public void UploadClientGetsTheUploadUrlOfTheFolder()
     {
+        string folder = Browser.Folder("a&b #1");
         using (Browser browser = new Browser())
         {
             browser.Browse("/");
-            browser.Get("UploadClient.aspx?parent=/upload");
-            string url = new Uri(Browser.Site, "UploadFiles.aspx?path=/upload&amp;session=SessionCookie").ToString();
+            browser.Get("UploadClient.aspx?parent=" + Uri.EscapeDataString(folder));
+            string url = new Uri(Browser.Site, "UploadFiles.aspx?path=%2fa%26b+%231&amp;session=SessionCookie").ToString();
             foreach (string id in new[] { "uploadId", "uploadId1", "uploadId2", "uploadId3" })
                 Assert.Contains("id=\"" + id + "\" type=\"hidden\" value=\"" + url + "\"", browser.Html);
+
+            MultipartFormDataContent form = new MultipartFormDataContent();
+            form.Add(Part(new byte[] { 1 }), "file", "sent.bin");
+            browser.Post(System.Net.WebUtility.HtmlDecode(url), form);
+            Assert.True(File.Exists(Browser.OnDisk(folder + "/sent.bin")));
+        }
+    }
+
+    [Fact]
+    public void AFileThatCannotBeSavedAnswersAnError()
+    {
+        using (Browser browser = new Browser())
+        {
+            MultipartFormDataContent form = new MultipartFormDataContent();
+            form.Add(Part(new byte[] { 1 }), "Files", "lost.bin");
+            browser.Post("UploadFiles.aspx?path=/no-such-folder&session=SessionCookie", form);
+            Assert.Equal(System.Net.HttpStatusCode.InternalServerError, browser.Response.StatusCode);
+            Assert.Matches("<span id=\"ErrorMessage\">[^<]+</span>", browser.Html);
         }
     }
 

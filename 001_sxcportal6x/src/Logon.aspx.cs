@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -75,7 +76,8 @@ public partial class Logon : SRTPage, System.Web.SessionState.IRequiresSessionSt
                 {
                     Session["SRTCookie"] = result.Result;
                     string refUrl = "~/Content.aspx"; // DefaultPage
-                    if( !String.IsNullOrEmpty(Request["ReturnUrl"]))
+                    // Only a path of this site: browsers take "//host", "/\host" and "/<tab>/host" for another site
+                    if( !String.IsNullOrEmpty(Request["ReturnUrl"]) && Regex.IsMatch(Request["ReturnUrl"], @"^/(?![/\\\s])"))
                     {
                         refUrl = Request["ReturnUrl"];
                     }

@@ -22,7 +22,7 @@ public partial class RenameDialog : SRTPage, System.Web.SessionState.IRequiresSe
                 }
                 else
                 {
-                    Session["RenameOrigin"] = origin;
+                    ViewState["RenameOrigin"] = origin;
                     NewName.Text = origin.Substring(origin.LastIndexOf('/') + 1);
                 }
             }
@@ -54,7 +54,7 @@ public partial class RenameDialog : SRTPage, System.Web.SessionState.IRequiresSe
             string newItemName = NewName.Text.Trim();
             if (!String.IsNullOrEmpty(newItemName) && newItemName.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0)
             {
-                string origin = (string)Session["RenameOrigin"];
+                string origin = (string)ViewState["RenameOrigin"];
                 string newPath = origin.Substring(0, origin.LastIndexOf('/') + 1) + newItemName;
                 ServerAPIResult result = SRTFileSystem.RenameFile(SRTSession, origin, newPath);
                 if (result.ErrorCode == SRTErrors.SRT_ERR_SUCCESS)

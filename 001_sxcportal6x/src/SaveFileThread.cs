@@ -130,8 +130,9 @@ public class SaveFileThread
                 }
             }
         }
-        catch
+        catch (Exception x)
         {
+            TheServer.SetLastError(-1, x.Message);
         }
     }
 }

@@ -63,7 +63,7 @@ public partial class UploadClient : SRTPage, System.Web.SessionState.IRequiresSe
                 return null;
 
             // build query
-            String queryStr = "path=" + directory + "&session=" + SRTSession;
+            String queryStr = "path=" + Server.UrlEncode(directory) + "&session=" + SRTSession;
 
             // build filename with query
             filename = Request.Url.AbsoluteUri;

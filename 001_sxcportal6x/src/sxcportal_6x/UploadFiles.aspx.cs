@@ -62,10 +62,21 @@ public class UploadFiles : SRTPage
             saveThread.TheServer = this.GetServer();
 
             saveThread.DoSaveFile();
+
+            // The save reports its failure as the server's last error
+            int error;
+            string message;
+            saveThread.TheServer.GetLastError(out error, out message);
+            if (error != SRTErrors.SRT_ERR_SUCCESS)
+            {
+                throw new Exception(message);
+            }
         }
         catch (Exception x)
         {
             this.LogException(x);
+            ErrorMessage.Text = Server.HtmlEncode(x.Message);
+            Response.StatusCode = 500;
         }
     }
 }
