@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -76,8 +75,7 @@ public partial class Logon : SRTPage, System.Web.SessionState.IRequiresSessionSt
                 {
                     Session["SRTCookie"] = result.Result;
                     string refUrl = "~/Content.aspx"; // DefaultPage
-                    // Only a path of this site: browsers take "//host", "/\host" and "/<tab>/host" for another site
-                    if( !String.IsNullOrEmpty(Request["ReturnUrl"]) && Regex.IsMatch(Request["ReturnUrl"], @"^/(?![/\\\s])"))
+                    if( !String.IsNullOrEmpty(Request["ReturnUrl"]) && IsLocalUrl(Request["ReturnUrl"]))
                     {
                         refUrl = Request["ReturnUrl"];
                     }

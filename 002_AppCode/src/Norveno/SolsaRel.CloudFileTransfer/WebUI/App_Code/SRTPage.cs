@@ -108,6 +108,13 @@ public class SRTPage : Page
         }
     }
 
+    // A ReturnUrl may only be a path of this site: browsers take "//host", "/\host" and
+    // "/<tab>/host" for another site
+    public static bool IsLocalUrl(string url)
+    {
+        return url != null && System.Text.RegularExpressions.Regex.IsMatch(url, @"^/(?![/\\\s])");
+    }
+
     private void ValidatePageSession()
     {
         try
