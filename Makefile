@@ -5,7 +5,7 @@
 SITE ?= build/site
 DATA ?= $(CURDIR)/data
 PORT ?= 8080
-SRC = 001_sxcportal6x/src
+SRC = WebUI
 MCS = mcs -target:library -nologo -out:$@
 
 .PHONY: site start test
@@ -15,7 +15,7 @@ site: build/bin/SRT.Titan.Hosting.dll build/bin/Telerik.Web.UI.dll
 	mkdir -p $(SITE)/App_Code $(DATA)
 	cp -r build/bin $(SRC)/App_Themes $(SRC)/App_Data $(SRC)/*.aspx $(SRC)/*.aspx.cs $(SRC)/*.asmx $(SRC)/*.js \
 		$(SRC)/sxcportal_6x/*.aspx $(SITE)/
-	cp $(SRC)/SaveFileThread.cs $(SRC)/sxcportal_6x/*.cs $$(find 002_AppCode -name '*.cs') $(SITE)/App_Code/
+	cp $(SRC)/SaveFileThread.cs $(SRC)/sxcportal_6x/*.cs $(SRC)/App_Code/*.cs $(SITE)/App_Code/
 	sed -e 's|C:\\TitanTestData|$(abspath $(DATA))|' \
 		-e 's|c:\\temp\\hello.txt|$(abspath $(SITE))/App_Data/hello.txt|' $(SRC)/web.config > $(SITE)/web.config
 
