@@ -55,7 +55,7 @@ public partial class UploadClient : SRTPage, System.Web.SessionState.IRequiresSe
     /// <returns></returns>
     protected string GetUploadUrl(string directory)
     {
-        string filename = null;
+        string uploadUrl = null;
         try
         {
             // if no parent folder is a parameter in the query string return null
@@ -65,16 +65,16 @@ public partial class UploadClient : SRTPage, System.Web.SessionState.IRequiresSe
             // build query
             String queryStr = "path=" + Server.UrlEncode(directory) + "&session=" + SRTSession;
 
-            // build filename with query
-            filename = Request.Url.AbsoluteUri;
-            filename = filename.Replace(Request.Url.PathAndQuery, @"/");
-            filename = filename + "UploadFiles.aspx?" + queryStr;
+            // build the url with query
+            uploadUrl = Request.Url.AbsoluteUri;
+            uploadUrl = uploadUrl.Replace(Request.Url.PathAndQuery, @"/");
+            uploadUrl = uploadUrl + "UploadFiles.aspx?" + queryStr;
         }
         catch (Exception ex)
         {
             LogException(ex);
         }
-        return filename;
+        return uploadUrl;
     }
 
     /// <summary>

@@ -166,19 +166,19 @@ public class SRTPage : Page
 
     public IServer GetServer()
     {
-        IServer testet = null;
+        IServer server = null;
 
         try
         {
             if (SRTConnection != null)
             {
-                testet = SRTConnection.Server;
+                server = SRTConnection.Server;
             }
             else
             {
                 if (_testServerAllowed)
                 {
-                    testet = new TestServer();
+                    server = new TestServer();
                     _usingService = false;
                 }
             }
@@ -187,7 +187,7 @@ public class SRTPage : Page
         {
             LogException(err);
         }
-        return testet;
+        return server;
     }
 
     protected virtual void CloseDialogAndRedirectToLogin()

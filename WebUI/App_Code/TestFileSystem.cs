@@ -227,7 +227,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 	public ServerAPIResult List(string Session, string Path, int page, int cnt)
 	{
 		// Create collection to house the information
-		TestDataTable columns = new TestDataTable();
+		TestDataTable records = new TestDataTable();
 
 		// Get the absolute and normalized path
 		DirectoryInfo dirInfo = new DirectoryInfo(GetAbsolutePath(Path));
@@ -237,25 +237,25 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 		foreach (FileSystemInfo file in files)
 		{
 			// Get the information about the file
-			TestDataRow file1 = new TestDataRow();
+			TestDataRow record = new TestDataRow();
 
-			file1["Name"] = file.Name;
-			file1["LastModified"] = (double) file.LastWriteTime.ToOADate();
-			file1["Attributes"] = (int) file.Attributes;
+			record["Name"] = file.Name;
+			record["LastModified"] = (double) file.LastWriteTime.ToOADate();
+			record["Attributes"] = (int) file.Attributes;
 			
 			// If it's a file - include the file size.
 			FileInfo fileInfo = file as FileInfo;
 			if (fileInfo != null)
-				file1["FileSize"] = (int) fileInfo.Length;
+				record["FileSize"] = (int) fileInfo.Length;
 
-			columns.AddRecord(file1);
+			records.AddRecord(record);
 
 		}
 		
 		// Prepare successful result
 		TestServerAPIResult result = new TestServerAPIResult();
 		result.ErrorCode = 0;
-		result.Result = columns;
+		result.Result = records;
 		
 		return result;
 	}

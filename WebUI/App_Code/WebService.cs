@@ -142,22 +142,22 @@ public sealed class WebService : System.Web.Services.WebService {
 					{
 						sb.Append("<result>\r\n");
 						//Loop around the records, or take the one record
-						int count1 = dt != null ? dt.Count : 1;
-						if (count1 > 0)
+						int recordCount = dt != null ? dt.Count : 1;
+						if (recordCount > 0)
 						{
-							for (int i = 0; i < count1; i++)
+							for (int i = 0; i < recordCount; i++)
 							{
-								DataRecord value = dt != null ? dt[i] : record;
-								int count2 = value.Count;
-								for (int j = 0; j < count2; j++)
+								DataRecord row = dt != null ? dt[i] : record;
+								int columnCount = row.Count;
+								for (int j = 0; j < columnCount; j++)
 								{
-									string key = value.GetColumnName(j);
-									object value2 = value[j];
+									string key = row.GetColumnName(j);
+									object value = row[j];
 									//Output only if the value is not NULL
-									if (!string.IsNullOrEmpty(key) && value2 != null)
+									if (!string.IsNullOrEmpty(key) && value != null)
 									{
 										sb.Append("<" + key + ">");
-										sb.Append(System.Security.SecurityElement.Escape(value2.ToString()));
+										sb.Append(System.Security.SecurityElement.Escape(value.ToString()));
 										sb.Append("</" + key + ">\r\n");
 									}
 								}

@@ -650,14 +650,13 @@ public class Content : SRTPage
             {
                 foreach (FileItemInfo item in items)
                 {
-                    string dirName = item.Path;
                     if ((item.Attributes & 1) == 1)
                     {
-                        result = this.SRTFileSystem.DeleteFolder(this.SRTSession, dirName, Convert.ToInt32(recursive));
+                        result = this.SRTFileSystem.DeleteFolder(this.SRTSession, item.Path, Convert.ToInt32(recursive));
                     }
                     else
                     {
-                        result = this.SRTFileSystem.DeleteFile(this.SRTSession, dirName);
+                        result = this.SRTFileSystem.DeleteFile(this.SRTSession, item.Path);
                     }
 
                     if (result != 0)
@@ -694,7 +693,7 @@ public class Content : SRTPage
         }
     }
 
-    private void GoUpOnLevel()
+    private void GoUpOneLevel()
     {
         try
         {
@@ -773,7 +772,7 @@ public class Content : SRTPage
                         Refresh();
                         break;
                     case GoUpButton:
-                        GoUpOnLevel();
+                        GoUpOneLevel();
                         break;
                     case DeleteButton:
                         DeleteSelected();
