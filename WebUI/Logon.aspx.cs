@@ -71,7 +71,7 @@ public partial class Logon : SRTPage, System.Web.SessionState.IRequiresSessionSt
 
                 /// Try to logon and retrieve the session token which gets stored in the session state.
                 IServerAPIResult result = fileSystem.Logon(logonName, logonPassword, reqHost, "");
-                if (result.ErrorCode == (int)SRTErrors.SRT_ERR_SUCCESS)
+                if (result.ErrorCode == SRTErrors.SRT_ERR_SUCCESS)
                 {
                     Session["SRTCookie"] = result.Result;
                     string refUrl = "~/Content.aspx"; // DefaultPage

@@ -78,7 +78,7 @@ public partial class QuickLink : SRTPage, System.Web.SessionState.IRequiresSessi
         try
         {
             Session["DownloadMimeType"] = @"application/octet-stream";
-            Session["DownloadItem"] = (string)Session["QuickLink"];
+            Session["DownloadItem"] = Session["QuickLink"];
             ScriptManager.RegisterStartupScript(this, this.GetType(), "download", "reloadDownloadFrame();", true);
         }
         catch (Exception ex)

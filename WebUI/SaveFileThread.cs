@@ -37,17 +37,17 @@ public class SaveFileThread
             int partitionCount = 0;
             foreach (string key in coll)
             {
-                if (String.Compare(key, Convert.ToString("partitionIndex"), true) == 0)
+                if (String.Compare(key, "partitionIndex", true) == 0)
                 {
                     string[] values = coll.GetValues(key);
                     partitionIndex = Convert.ToInt32(values[0]);
                 }
-                if (String.Compare(key, Convert.ToString("partitionCount"), true) == 0)
+                if (String.Compare(key, "partitionCount", true) == 0)
                 {
                     string[] values = coll.GetValues(key);
                     partitionCount = Convert.ToInt32(values[0]);
                 }
-                if (String.Compare(key, Convert.ToString("relativePath"), true) == 0)
+                if (String.Compare(key, "relativePath", true) == 0)
                 {
                     string[] values = coll.GetValues(key);
                     fileName = values[0];

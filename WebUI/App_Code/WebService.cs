@@ -61,7 +61,7 @@ public sealed class WebService : System.Web.Services.WebService {
 		{ 
 			try
 			{	
-				if (_server == (IServer)null)
+				if (_server == null)
 				{
 					_server = GetServer();
 				}
@@ -102,7 +102,7 @@ public sealed class WebService : System.Web.Services.WebService {
 		{
 			if (this.SRTConnection != null)
 			{
-				server = (IServer) this.SRTConnection.Server;
+				server = this.SRTConnection.Server;
 			}
 			else if(_testServerAllowed)
 			{
@@ -138,7 +138,7 @@ public sealed class WebService : System.Web.Services.WebService {
 				{
 					DataTable dt = result.Result as DataTable;
 					DataRecord record = result.Result as DataRecord;
-					if ((DataTable)dt != null || record != null)
+					if (dt != null || record != null)
 					{
 						sb.Append("<result>\r\n");
 						//Loop around the records, or take the one record
