@@ -34,7 +34,7 @@ public partial class Download : SRTPage, System.Web.SessionState.IRequiresSessio
                     FileElement fileElem = RemoteContentProvider.GetFileElement(this, path);
                     if ( fileElem != null )
                     {
-                        if ( (fileElem.Behavior & 1) == 1 ) // folder
+                        if ( (fileElem.Behavior & FileElement.folderBehavior) == FileElement.folderBehavior )
                         {
                             result = fileSystem.OpenFolderStream(SRTSession, path);
                         }

@@ -28,7 +28,7 @@ public static class RemoteContentProvider
                         fe = new FileElement(dr);
                     }
                 }
-                else if (result.ErrorCode == 5012)
+                else if (result.ErrorCode == SRTErrors.SRT_ERR_INVALID_SESSION)
                 {
                     page.CleanupSession();
                     page.Response.Redirect("/Logon.aspx");
@@ -105,7 +105,7 @@ public static class RemoteContentProvider
             FileSystem cifs = page.GetServer().CreateFileSystem();
             result = cifs.List(page.SRTSession, location, 0, -1);
 
-            if (result.ErrorCode == 5012)
+            if (result.ErrorCode == SRTErrors.SRT_ERR_INVALID_SESSION)
             {
                 page.CleanupSession();
                 page.Response.Redirect("/Logon.aspx");

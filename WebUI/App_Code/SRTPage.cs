@@ -723,7 +723,7 @@ public class TestStream : SRTStream
     {
         FileInfo fi = new FileInfo(path);
         _name = fi.Name;
-        if (mode == 0)
+        if (mode == SRTOpenCommand.SRTReadOnly)
             _stream = fi.OpenRead();
         else if (mode == SRTOpenCommand.SRTCreateIfNotExist)
             _stream = fi.Create();

@@ -161,7 +161,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 		// Create new data record with folder information
 		TestDataRow record = new TestDataRow();
 		record["Name"] = fileItem.Name;
-		record["LastModified"] = (double) fileItem.LastWriteTime.ToOADate();
+		record["LastModified"] = fileItem.LastWriteTime.ToOADate();
 		record["Attributes"] = (int) fileItem.Attributes;
 		
 		// Determine file size if a file
@@ -240,7 +240,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 			TestDataRow record = new TestDataRow();
 
 			record["Name"] = file.Name;
-			record["LastModified"] = (double) file.LastWriteTime.ToOADate();
+			record["LastModified"] = file.LastWriteTime.ToOADate();
 			record["Attributes"] = (int) file.Attributes;
 			
 			// If it's a file - include the file size.
@@ -282,7 +282,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 			}
 			else if (UserName != "AA-12-BB")
 			{
-				result.ErrorCode = 4;
+				result.ErrorCode = (int)CIS_Error.InvalidID;
 			}
 			else 
 			{
@@ -299,7 +299,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 
 	public ServerAPIResult OpenFileStream(string Session, string Path, int Mode, long Size)
 	{
-		int flags = 0;
+		int flags = SRTOpenCommand.SRTReadOnly;
 
 		TestStream stream;
 
@@ -315,7 +315,7 @@ public class TestFileSystem : SRT.Titan.Interop.FileSystem, SRT.Titan.Interop.IS
 			if (info.Attributes == (FileAttributes) (-1) || 
 				(info.Attributes & FileAttributes.Directory) != FileAttributes.Directory)
 			{
-				if (Mode != 0) 
+				if (Mode != SRTOpenCommand.SRTReadOnly) 
 				{
 					flags = Mode;
 				}

@@ -528,7 +528,7 @@ public class Content : SRTPage
             else
             {
                 this.UpdateErrorMessage(this.SRTServer.GetErrorMessage(result.ErrorCode));
-                if (result.ErrorCode == 5012)
+                if (result.ErrorCode == SRTErrors.SRT_ERR_INVALID_SESSION)
                 {
                     this.CleanupSession();
                     this.Response.Redirect("/Logon.aspx");
@@ -650,7 +650,7 @@ public class Content : SRTPage
             {
                 foreach (FileItemInfo item in items)
                 {
-                    if ((item.Attributes & 1) == 1)
+                    if ((item.Attributes & FileElement.folderBehavior) == FileElement.folderBehavior)
                     {
                         result = this.SRTFileSystem.DeleteFolder(this.SRTSession, item.Path, Convert.ToInt32(recursive));
                     }
@@ -663,7 +663,7 @@ public class Content : SRTPage
                     {
                         errMsg = this.SRTServer.GetErrorMessage(result);
                         this.UpdateErrorMessage(this.SRTServer.GetErrorMessage(result));
-                        if (result == 5012)
+                        if (result == SRTErrors.SRT_ERR_INVALID_SESSION)
                         {
                             this.CleanupSession();
                             this.Response.Redirect("~/Logon.aspx");

@@ -121,7 +121,7 @@ public class MoveDialog : SRTPage
                         else
                         {
                             this.ErrorMessage.Text = this.SRTServer.GetErrorMessage(result.ErrorCode);
-                            if (result.ErrorCode == 5012)
+                            if (result.ErrorCode == SRT.Titan.Interop.SRTErrors.SRT_ERR_INVALID_SESSION)
                             {
                                 this.CleanupSession();
                                 this.Response.Redirect("~/Logon.aspx");
